@@ -57,8 +57,7 @@ namespace UrnFormat
 
             // Any object in the database can be resolved with a Urn. In this example,
             // we create a resolver based off a server and ask the server to resolve our Urns
-            Type type = typeof(Database);
-            Console.WriteLine(urn.GetNameForType(type.Name));
+            Console.WriteLine(urn.GetNameForType(typeof(Database).Name));
             Table table;
             table = (Table)srv.GetSmoObject(urn);
             Console.WriteLine(table.RowCount);
